@@ -1,0 +1,17 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+// Information about this assembly is defined by the following attributes. 
+// Change them to the values specific to your project.
+
+[assembly: AssemblyTitle("Default Plugins VB")]
+[assembly: AssemblyDescription("")]
+[assembly: AssemblyCompany("")]
+[assembly: AssemblyProduct("Default Plugins VB")]
+[assembly: AssemblyTrademark("")]
+
+//The assembly version has the format "{Major}.{Minor}.{Build}.{Revision}"
+//The form "{Major}.{Minor}.*" will automatically update the build and revision,
+//and "{Major}.{Minor}.{Build}.*" will update just the revision.
+
+[assembly: AssemblyVersion("0.0.0.0")]
