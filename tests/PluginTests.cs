@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Messenger;
+using UsbWirelessSecurity;
 using Xunit;
 
 namespace Default_Plugins_VB.Tests;
@@ -74,5 +76,12 @@ public class PluginTests
 	{
 		var changes = RunHost("lock", "lock", "unlock", "unlock").Split('\n').Where(line => line.StartsWith("Messenger status:"));
 		Assert.Equal(new[] { "Messenger status: MSTATE_AWAY", "Messenger status: MSTATE_ONLINE" }, changes);
+
+		// A status that the user set to Away before the lock stays Away after the unlock.
+		var messenger = new MsgrObjectClass { LocalState = MSTATE.MSTATE_AWAY };
+		var plugin = (PresencePluginBase)Activator.CreateInstance(Type.GetType("Default_Plugins_VB.DefaultPlugins.WindowsMessengerPlugin, Default_Plugins_VB"));
+		plugin.WorkstationLocked();
+		plugin.WorkstationUnlocked();
+		Assert.Equal(MSTATE.MSTATE_AWAY, messenger.LocalState);
 	}
 }

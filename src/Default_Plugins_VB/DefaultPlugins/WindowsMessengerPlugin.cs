@@ -12,6 +12,7 @@ class WindowsMessengerPlugin : PresencePluginBase
 {
 	private string PluginDirectory;
 	private MSTATE previousState;
+	private bool setAway;
 	public WindowsMessengerPlugin()
 	{
 		PluginDirectory = string.Empty;
@@ -42,6 +43,7 @@ class WindowsMessengerPlugin : PresencePluginBase
 				previousState = mo.LocalState;
 				// 34 (0x22) is the "Away" state
 				mo.LocalState = MSTATE.MSTATE_AWAY;
+				setAway = true;
 			} // End If
 		} // End Try
 		catch (System.Exception ex)
@@ -61,11 +63,12 @@ class WindowsMessengerPlugin : PresencePluginBase
 		MsgrObject mo = new Messenger.MsgrObjectClass();
 		try
 		{
-			// If we're presently in the Away state, then restore the previous state.
-			if (mo.LocalState == MSTATE.MSTATE_AWAY)
+			// If we set the Away state on lock and are still in it, then restore the previous state.
+			if (setAway && mo.LocalState == MSTATE.MSTATE_AWAY)
 			{
 				mo.LocalState = previousState;
 			} // End If
+			setAway = false;
 		} // End Try
 		catch (System.Exception ex)
 		{
