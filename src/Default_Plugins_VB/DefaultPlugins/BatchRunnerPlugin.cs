@@ -30,10 +30,10 @@ internal class BatchRunnerPlugin : PresencePluginBase
 	} // End Sub 
 	public void RunAndLog(string what)
 	{
-		using (Process unlockProcess = new Process())
+		using (Process batchProcess = new Process())
 		{
-			unlockProcess.StartInfo.UseShellExecute = false;
-			unlockProcess.StartInfo.RedirectStandardOutput = true;
+			batchProcess.StartInfo.UseShellExecute = false;
+			batchProcess.StartInfo.RedirectStandardOutput = true;
 			string batFilename = Path.Combine(PluginDirectory, what + ".bat");
 			// A missing batch file shows a modal error box and skips the run, so nothing is logged
 			// for that event.
@@ -42,14 +42,14 @@ internal class BatchRunnerPlugin : PresencePluginBase
 				Interaction.MsgBox($"Make sure there's a batch file at {batFilename}!", Microsoft.VisualBasic.MsgBoxStyle.Critical);
 				return;
 			} // End If 
-			unlockProcess.StartInfo.FileName = batFilename;
-			unlockProcess.StartInfo.WorkingDirectory = PluginDirectory;
-			unlockProcess.Start();
+			batchProcess.StartInfo.FileName = batFilename;
+			batchProcess.StartInfo.WorkingDirectory = PluginDirectory;
+			batchProcess.Start();
 
 			// Standard output is read to the end before waiting, since waiting first can block if
 			// the batch file fills the pipe buffer.
-			string output = unlockProcess.StandardOutput.ReadToEnd();
-			unlockProcess.WaitForExit();
+			string output = batchProcess.StandardOutput.ReadToEnd();
+			batchProcess.WaitForExit();
 
 			// Append mode keeps every earlier run; each event adds one block of output to
 			// locked.log or unlocked.log.
