@@ -12,7 +12,7 @@ class WindowsMediaPlugin : PresencePluginBase
 	/// 0xFFFF as the window handle broadcasts the command to all top-level windows rather than to
 	/// one player.
 	/// </summary>
-	private const int WM_BROADCAST = 0xFFFF;
+	private const int HWND_BROADCAST = 0xFFFF;
 	private const int WM_COMMAND   = 0x0111;
 	private const int APP_COMMAND_MEDIA_STOP = 18809;
 	private const int APP_COMMAND_MEDIA_PLAY = 18808;
@@ -33,12 +33,12 @@ class WindowsMediaPlugin : PresencePluginBase
 		base.WorkstationLocked();
 		// Media is stopped on lock and play is sent on unlock, whether or not anything was playing
 		// before.
-		SendMessage(WM_BROADCAST, WM_COMMAND, APP_COMMAND_MEDIA_STOP, "0");
+		SendMessage(HWND_BROADCAST, WM_COMMAND, APP_COMMAND_MEDIA_STOP, "0");
 	} // End of sub
 
 	public override void WorkstationUnlocked()
 	{
 		base.WorkstationUnlocked();
-		SendMessage(WM_BROADCAST, WM_COMMAND, APP_COMMAND_MEDIA_PLAY, "0");
+		SendMessage(HWND_BROADCAST, WM_COMMAND, APP_COMMAND_MEDIA_PLAY, "0");
 	} // End of sub
 } // End of class
