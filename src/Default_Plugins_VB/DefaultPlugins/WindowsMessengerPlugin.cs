@@ -46,13 +46,10 @@ class WindowsMessengerPlugin : PresencePluginBase
 				setAway = true;
 			} // End If
 		} // End Try
-		catch (System.Exception ex)
+		catch (System.Exception)
 		{
 			// don't throw 
-			ProjectData.SetProjectError(ex);
-			System.Exception ex2 = ex;
 			mo = null;
-			ProjectData.ClearProjectError();
 		} // End Catch
 	} // End Sub 
 
@@ -70,13 +67,10 @@ class WindowsMessengerPlugin : PresencePluginBase
 			} // End If
 			setAway = false;
 		} // End Try
-		catch (System.Exception ex)
+		catch (System.Exception)
 		{
 			// don't throw 
-			ProjectData.SetProjectError(ex);
-			System.Exception ex2 = ex;
 			mo = null;
-			ProjectData.ClearProjectError();
 		} // End Catch 
 	} // End Sub 
 
