@@ -1,7 +1,6 @@
 using System;
 using UsbWirelessSecurity;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 using System.Runtime.CompilerServices;
 using Messenger;
 
